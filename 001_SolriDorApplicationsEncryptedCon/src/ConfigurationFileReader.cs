@@ -58,8 +58,9 @@ namespace SolriDor.Applications.EncryptedConfigurationViewer
         {
             var rsaProtectedConfigurationProvider = new RsaProtectedConfigurationProvider();
             // useMachineContainer makes the provider look up keys in the machine key store rather
-            // than the current user's.
-            rsaProtectedConfigurationProvider.Initialize("RsaProvider", new System.Collections.Specialized.NameValueCollection() { { "useMachineContainer", "true" } });
+            // than the current user's. The container is named as .NET Framework's default, since
+            // Mono's provider otherwise makes a new random container for every instance.
+            rsaProtectedConfigurationProvider.Initialize("RsaProvider", new System.Collections.Specialized.NameValueCollection() { { "useMachineContainer", "true" }, { "keyContainerName", "NetFrameworkConfigurationKey" } });
             return rsaProtectedConfigurationProvider;
         }
 
