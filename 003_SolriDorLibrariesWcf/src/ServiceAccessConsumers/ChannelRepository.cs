@@ -32,7 +32,7 @@ namespace SolriDor.Libraries.Wcf.ServiceAccessConsumers
             this(channelFactory, channelFactory.Endpoint)
         {}
 
-        public ChannelRepository() : this(new ChannelFactory<TContract>())
+        public ChannelRepository() : this(new ChannelFactory<TContract>("*"))
         {}
 
         public ChannelRepository(string endpointConfigurationName) :

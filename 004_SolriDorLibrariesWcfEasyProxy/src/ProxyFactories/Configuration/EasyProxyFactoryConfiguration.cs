@@ -22,9 +22,9 @@ namespace SolriDor.Libraries.Wcf.EasyProxy.ProxyFactories.Configuration
         /// </summary>
         public void ResetToDefaults()
         {
-            // The parameterless ChannelFactory takes its endpoint from the contract's
-            // configuration.
-            _channelFactoryFactory = () => { return new ChannelFactoryResult<TContract>(new ChannelFactory<TContract>()); }; ;
+            // The configuration name "*" makes the ChannelFactory take the contract's client
+            // endpoint from the application's configuration.
+            _channelFactoryFactory = () => { return new ChannelFactoryResult<TContract>(new ChannelFactory<TContract>("*")); }; ;
             _channelAllocatorFactory = (cf, e) => { return new TransientChannelAllocator<TContract>(cf, e); };
             _callBehaviorFactory = ca => { return new DefaultCallBehavior<TContract>(ca); };
         }
