@@ -13,7 +13,7 @@ namespace SolriDor.Applications.EncryptedConfigurationViewer
     public sealed class ConfigurationFileReader
     {
         private const string PROTECTION_PROVIDER_ATTRIBUTE = "configProtectionProvider";
-        private static readonly Regex _cleanupRegex = new Regex("[\\n\\r\\t]\\+", RegexOptions.Compiled | RegexOptions.IgnoreCase);
+        private static readonly Regex _cleanupRegex = new Regex("[\\n\\r\\t]+", RegexOptions.Compiled | RegexOptions.IgnoreCase);
 
         private const string DATA_PROTECTION_CONFIGURATION_PROVIDER = "DataProtectionConfigurationProvider";
         private const string RSA_PROTECTION_CONFIGURATION_PROVIDER = "RsaProtectedConfigurationProvider";
