@@ -59,14 +59,19 @@ namespace SolriDor.Tests
         [Fact]
         public void AFaultAbortsThePooledChannelAndReachesTheCaller()
         {
-            using (var repository = new ChannelRepository<ICalculator>(new BasicHttpBinding(), _service.Address))
+            var factory = _service.CreateFactory();
+            using (var repository = new ChannelRepository<ICalculator>(factory, factory.Endpoint))
             {
-                repository.ChannelAllocationStrategy = new PooledChannelAllocationStrategy<ICalculator>(Settings(1, 0));
+                var strategy = new PooledChannelAllocationStrategy<ICalculator>(Settings(1, 0));
+                repository.ChannelAllocationStrategy = strategy;
                 ICalculator used = null;
 
                 Assert.Throws<FaultException>(() => repository.AccessInterface(calculator => { used = calculator; calculator.Fail(); }));
 
                 Assert.Equal(CommunicationState.Closed, StateOf(used));
+                // The aborted channel's slot is freed and refilled: a fresh channel now, a ready one next.
+                Assert.IsType<NormalChannel<ICalculator>>(strategy.GetAvailableChannel());
+                Assert.IsType<ReadyChannel<ICalculator>>(strategy.GetAvailableChannel());
             }
         }
 
@@ -103,8 +108,10 @@ namespace SolriDor.Tests
             settings.MaxChannelOpenTime = TimeSpan.FromMilliseconds(100);
             strategy = PooledStrategy(settings);
             var expired = strategy.GetAvailableChannel();
-            expired.EndCall();
             Thread.Sleep(200);
+            strategy.RefreshChannelPools();
+            Assert.Equal(5, expired.Channel.Add(2, 3));
+            expired.EndCall();
             strategy.RefreshChannelPools();
             Assert.Equal(CommunicationState.Closed, StateOf(expired.Channel));
             Assert.NotSame(expired, strategy.GetAvailableChannel());
@@ -146,6 +153,34 @@ namespace SolriDor.Tests
         }
 
         [Fact]
+        public void ListPoolHandsAnItemToOneCallerOnly()
+        {
+            PoolItem item = null;
+            var pool = new ListPool<PoolItem>(1) { ItemFactory = () => item = new PoolItem() };
+            pool.RefreshPool();
+            PoolItem takenMeanwhile = null;
+            item.AfterInUseRead = () => takenMeanwhile = pool.GetAvailableItem();
+
+            Assert.Null(pool.GetAvailableItem());
+            Assert.Same(item, takenMeanwhile);
+        }
+
+        [Fact]
+        public void DrainingAChannelThatFailsToCloseAbortsIt()
+        {
+            var pool = new ListPool<StandbyChannel<ICalculator>>(1) { ItemFactory = () => new StandbyChannel<ICalculator>(new ChannelFailingToClose(), TimeSpan.FromMilliseconds(100)) };
+            var standby = pool.GetAvailableItem();
+            ((ICommunicationObject)standby.Channel).Open();
+            standby.EndCall();
+            Thread.Sleep(200);
+
+            pool.RefreshPool();
+
+            Assert.Equal(CommunicationState.Closed, StateOf(standby.Channel));
+            Assert.NotSame(standby, pool.GetAvailableItem());
+        }
+
+        [Fact]
         public void DisposeClosesTheChannelFactory()
         {
             var factory = _service.CreateFactory();
@@ -162,8 +197,26 @@ namespace SolriDor.Tests
     public sealed class PoolItem : IPoolItem, SolriDor.Libraries.Wcf.EasyProxy.Pools.IResourceItem
     {
         private bool _expired;
+        private bool _inUse;
 
-        public bool InUse { get; set; }
+        /// <summary>
+        /// Runs once, after InUse is read and before the reader gets the value, as another caller could.
+        /// </summary>
+        public Action AfterInUseRead { get; set; }
+
+        public bool InUse
+        {
+            get
+            {
+                bool inUse = _inUse;
+                var afterRead = AfterInUseRead;
+                AfterInUseRead = null;
+                if (afterRead != null)
+                    afterRead();
+                return inUse;
+            }
+            set { _inUse = value; }
+        }
 
         public bool Drained { get; private set; }
 
@@ -176,5 +229,35 @@ namespace SolriDor.Tests
         public bool CheckItemExpiry() { return _expired; }
 
         public void DrainItem() { Drained = true; }
+    }
+
+    /// <summary>
+    /// A channel that opens, but whose Close fails as one to a service that is gone can.
+    /// </summary>
+    public sealed class ChannelFailingToClose : ICalculator, ICommunicationObject
+    {
+        public CommunicationState State { get; private set; }
+
+        event EventHandler ICommunicationObject.Closed { add { } remove { } }
+        event EventHandler ICommunicationObject.Closing { add { } remove { } }
+        event EventHandler ICommunicationObject.Faulted { add { } remove { } }
+        event EventHandler ICommunicationObject.Opened { add { } remove { } }
+        event EventHandler ICommunicationObject.Opening { add { } remove { } }
+
+        public void Open() { State = CommunicationState.Opened; }
+        public void Open(TimeSpan timeout) { Open(); }
+        public void Close() { throw new CommunicationException("The service is gone"); }
+        public void Close(TimeSpan timeout) { Close(); }
+        public void Abort() { State = CommunicationState.Closed; }
+        public IAsyncResult BeginOpen(AsyncCallback callback, object state) { throw new NotSupportedException(); }
+        public IAsyncResult BeginOpen(TimeSpan timeout, AsyncCallback callback, object state) { throw new NotSupportedException(); }
+        public void EndOpen(IAsyncResult result) { throw new NotSupportedException(); }
+        public IAsyncResult BeginClose(AsyncCallback callback, object state) { throw new NotSupportedException(); }
+        public IAsyncResult BeginClose(TimeSpan timeout, AsyncCallback callback, object state) { throw new NotSupportedException(); }
+        public void EndClose(IAsyncResult result) { throw new NotSupportedException(); }
+
+        public void Record(int value) { }
+        public int Add(int a, int b) { return a + b; }
+        public void Fail() { }
     }
 }

@@ -47,6 +47,7 @@ namespace SolriDor.Libraries.Wcf.Channels
         public override void AbortCall()
         {
             _commObject.Abort();
+            InUse = false;
         }
 
         public bool CheckItemExpiry()
@@ -59,13 +60,26 @@ namespace SolriDor.Libraries.Wcf.Channels
         }
 
         /// <summary>
-        /// Opened channels are closed gracefully and faulted ones aborted. Other states are left as
-        /// they are.
+        /// Opened channels are closed gracefully, or aborted where the close fails, and faulted ones
+        /// aborted. Other states are left as they are.
         /// </summary>
         public void DrainItem()
         {
             if (_commObject.State == CommunicationState.Opened)
-                _commObject.Close();
+            {
+                try
+                {
+                    _commObject.Close();
+                }
+                catch (CommunicationException)
+                {
+                    _commObject.Abort();
+                }
+                catch (TimeoutException)
+                {
+                    _commObject.Abort();
+                }
+            }
 
             if (_commObject.State == CommunicationState.Faulted)
                 _commObject.Abort();

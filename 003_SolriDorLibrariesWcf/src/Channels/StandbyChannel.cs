@@ -35,6 +35,7 @@ namespace SolriDor.Libraries.Wcf.Channels
         public override void AbortCall()
         {
             _commObject.Abort();
+            InUse = false;
         }
 
         /// <summary>
@@ -52,7 +53,20 @@ namespace SolriDor.Libraries.Wcf.Channels
         public void DrainItem()
         {
             if (_commObject.State == CommunicationState.Opened)
-                _commObject.Close();
+            {
+                try
+                {
+                    _commObject.Close();
+                }
+                catch (CommunicationException)
+                {
+                    _commObject.Abort();
+                }
+                catch (TimeoutException)
+                {
+                    _commObject.Abort();
+                }
+            }
 
             if (_commObject.State == CommunicationState.Faulted)
                 _commObject.Abort();

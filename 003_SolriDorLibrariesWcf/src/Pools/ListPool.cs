@@ -209,8 +209,8 @@ namespace SolriDor.Libraries.Wcf.Pools
                 //Lock item so we're sure it's not being manipulated
                 lock (item)
                 {
-                    // Only expiry is checked. An in-use item that has not expired keeps its slot.
-                    if (!item.CheckItemExpiry())
+                    // An item in use keeps its slot until its caller ends the call, expired or not.
+                    if (item.InUse || !item.CheckItemExpiry())
                         continue;
 
                     //Drain underlying channel and replace with a new instance
@@ -231,12 +231,15 @@ namespace SolriDor.Libraries.Wcf.Pools
         /// <returns>Return true if item is usable</returns>
         private bool DistinguishItemUsage(TItem item, int poolIndex, ref int inactiveCount)
         {
-            // Claiming is done under the item's lock, so two callers cannot both mark the same
-            // item as in use.
+            // Claiming is done under the item's lock, and InUse is read again there, so two
+            // callers cannot both mark the same item as in use.
             if (Monitor.TryEnter(item))
             {
                 try
                 {
+                    if (item.InUse)
+                        return false;
+
                     if (item.CheckItemExpiry())
                     {
                         inactiveCount++;
@@ -246,7 +249,9 @@ namespace SolriDor.Libraries.Wcf.Pools
                         //Drain underlying channel and replace with null so 
                         //it will be replenished at a later point in time
                         item.DrainItem();
-                        _poolItems[poolIndex] = null;
+                        // A refresh may already have put a new item in the slot; that one stays.
+                        if (_poolItems[poolIndex] == item)
+                            _poolItems[poolIndex] = null;
                     }
                     else
                     {
