@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.ServiceModel;
+using System.Threading;
 using SolriDor.Libraries.SharedCode;
 using SolriDor.Libraries.Wcf.EasyProxy.CallBehaviors;
 using SolriDor.Libraries.Wcf.EasyProxy.ChannelAllocators;
@@ -75,6 +76,39 @@ namespace SolriDor.Tests
 
             Assert.IsType<FaultException>(error.GetBaseException());
             Assert.Equal(CommunicationState.Closed, WcfTests.StateOf(ready.Channel));
+            // The aborted channel's slot is freed and refilled: a transient channel now, a ready one next.
+            Assert.IsType<TransientChannelHolder<ICalculator>>(allocator.GetAvailableChannel());
+            Assert.IsType<ReadyChannelHolder<ICalculator>>(allocator.GetAvailableChannel());
+        }
+
+        [Fact]
+        public void RefreshReplacesAnExpiredChannelOnlyOnceItsCallerIsDone()
+        {
+            var allocator = ReadyPoolAllocator(new PoolChannelAllocatorSettings { ReadyChannelMax = 1, StandbyChannelMax = 0, MaxChannelOpenTime = TimeSpan.FromMilliseconds(100) });
+            var expired = allocator.GetAvailableChannel();
+            Thread.Sleep(200);
+
+            allocator.RefreshChannelPools();
+            Assert.Equal(5, expired.Channel.Add(2, 3));
+            expired.EndCall();
+            allocator.RefreshChannelPools();
+
+            Assert.Equal(CommunicationState.Closed, WcfTests.StateOf(expired.Channel));
+            Assert.NotSame(expired, allocator.GetAvailableChannel());
+        }
+
+        [Fact]
+        public void DrainingAChannelThatFailsToCloseAbortsItAndFreesItsSlot()
+        {
+            var pool = new ResourceListPool<ReadyChannelHolder<ICalculator>>(1) { ResourceItemFactory = () => new ReadyChannelHolder<ICalculator>(new ChannelFailingToClose(), TimeSpan.FromMilliseconds(100)) };
+            var ready = pool.GetAvailableResource();
+            ready.EndCall();
+            Thread.Sleep(200);
+
+            Assert.Null(pool.GetAvailableResource());
+
+            Assert.Equal(CommunicationState.Closed, WcfTests.StateOf(ready.Channel));
+            Assert.NotNull(pool.GetAvailableResource());
         }
 
         [Theory]

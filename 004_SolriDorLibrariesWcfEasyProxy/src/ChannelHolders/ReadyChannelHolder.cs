@@ -42,6 +42,7 @@ namespace SolriDor.Libraries.Wcf.EasyProxy.ChannelHolders
             // The aborted channel stays in its slot until an expiry check sees it closed and
             // replaces it.
             _commObject.Abort();
+            InUse = false;
         }
 
         /// <summary>
@@ -60,9 +61,19 @@ namespace SolriDor.Libraries.Wcf.EasyProxy.ChannelHolders
             //If the current resource is open close it
             if (_commObject.State == CommunicationState.Opened)
             {
-                // A close that fails to finish can leave the channel Faulted, which the next check
-                // then aborts.
-                _commObject.Close();
+                // A close that fails is followed by an abort.
+                try
+                {
+                    _commObject.Close();
+                }
+                catch (CommunicationException)
+                {
+                    _commObject.Abort();
+                }
+                catch (TimeoutException)
+                {
+                    _commObject.Abort();
+                }
             }
 
             //If anything has gone wrong forcibly abort

@@ -39,6 +39,7 @@ namespace SolriDor.Libraries.Wcf.EasyProxy.ChannelHolders
         public override void AbortCall()
         {
             _commObject.Abort();
+            InUse = false;
         }
 
         public bool CheckItemExpiry()
@@ -55,8 +56,20 @@ namespace SolriDor.Libraries.Wcf.EasyProxy.ChannelHolders
             //If the current resource is open close it
             if (_commObject.State == CommunicationState.Opened)
             {
-                // An unopened Created channel is neither closed nor aborted here.
-                _commObject.Close();
+                // An unopened Created channel is neither closed nor aborted here. A close that fails
+                // is followed by an abort.
+                try
+                {
+                    _commObject.Close();
+                }
+                catch (CommunicationException)
+                {
+                    _commObject.Abort();
+                }
+                catch (TimeoutException)
+                {
+                    _commObject.Abort();
+                }
             }
 
             //If anything has gone wrong forcibly abort

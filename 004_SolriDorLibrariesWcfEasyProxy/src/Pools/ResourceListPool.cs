@@ -191,8 +191,8 @@ namespace SolriDor.Libraries.Wcf.EasyProxy.Pools
                     // replaced.
                     lock (value)
                     {
-                        //Check the expiry of the item
-                        if (value.CheckItemExpiry())
+                        //Check the expiry of the item; an item in use is left to its caller
+                        if (!value.InUse && value.CheckItemExpiry())
                         {
                             //Drain the item down (silent failure)
                             value.DrainItem();
@@ -221,8 +221,11 @@ namespace SolriDor.Libraries.Wcf.EasyProxy.Pools
 
                 //Drain the item, that way if its faulted/idle, it dies nicely
                 item.DrainItem();
-                //Free up this pool slot for replenishing
-                _poolItems[poolIndex] = null;
+                //Free up this pool slot for replenishing, unless a refresh has already refilled it
+                if (_poolItems[poolIndex] == item)
+                {
+                    _poolItems[poolIndex] = null;
+                }
             }
             else //Otherwise the item still functions and we set it in use ready for returning to a consumer
             {

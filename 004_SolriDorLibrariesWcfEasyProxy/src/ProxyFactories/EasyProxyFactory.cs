@@ -15,8 +15,8 @@ namespace SolriDor.Libraries.Wcf.EasyProxy.ProxyFactories
     {
         private static readonly ProxyFactory _proxyFactory = new ProxyFactory();
         /// <summary>
-        /// Plain Dictionary with no locking, so concurrent first calls to GetConfiguration for a
-        /// new contract type can race on Add.
+        /// GetConfiguration locks it, so concurrent first calls for a new contract type share one
+        /// configuration.
         /// </summary>
         private static readonly IDictionary<Type, object> _configurations =
             new Dictionary<Type, object>();
@@ -30,13 +30,16 @@ namespace SolriDor.Libraries.Wcf.EasyProxy.ProxyFactories
             object configuration;
             EasyProxyFactoryConfiguration<TContract> factoryProxyConfiguration;
 
-            if (!_configurations.TryGetValue(typeof(TContract), out configuration))
+            lock (_configurations)
             {
-                factoryProxyConfiguration = new EasyProxyFactoryConfiguration<TContract>();
-                _configurations.Add(typeof(TContract), factoryProxyConfiguration);
+                if (!_configurations.TryGetValue(typeof(TContract), out configuration))
+                {
+                    factoryProxyConfiguration = new EasyProxyFactoryConfiguration<TContract>();
+                    _configurations.Add(typeof(TContract), factoryProxyConfiguration);
+                }
+                else
+                    factoryProxyConfiguration = (EasyProxyFactoryConfiguration<TContract>)configuration;
             }
-            else
-                factoryProxyConfiguration = (EasyProxyFactoryConfiguration<TContract>)configuration;
 
             return factoryProxyConfiguration;
         }
