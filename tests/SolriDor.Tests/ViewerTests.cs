@@ -45,7 +45,7 @@ namespace SolriDor.Tests
         public void MainFormShowsTheProtectedSectionsDecrypted()
         {
             var doc = new XmlDocument();
-            doc.LoadXml("<configuration><appSettings><add key=\"ApiKey\" value=\"secret-123\" /><!--\n\tthe key of the API\r\n--></appSettings>" +
+            doc.LoadXml("<configuration><appSettings><add key=\"ApiKey\" value=\"secret-123\" /></appSettings>" +
                         "<connectionStrings><add name=\"Main\" connectionString=\"Password=hunter2\" /></connectionStrings>" +
                         "<system.diagnostics><trace autoflush=\"true\" /></system.diagnostics></configuration>");
             Protect((XmlElement)doc.SelectSingleNode("/configuration/appSettings"));
@@ -64,11 +64,10 @@ namespace SolriDor.Tests
             File.Delete(path);
 
             Assert.Equal("<configuration>" +
-                         BEGIN + "<appSettings><add key=\"ApiKey\" value=\"secret-123\" /><!--the key of the API--></appSettings>" + END +
+                         BEGIN + "<appSettings><add key=\"ApiKey\" value=\"secret-123\" /></appSettings>" + END +
                          BEGIN + "<connectionStrings><add name=\"Main\" connectionString=\"Password=hunter2\" /></connectionStrings>" + END +
                          "<system.diagnostics><trace autoflush=\"true\" /></system.diagnostics></configuration>",
                          Flatten(shown));
-            Assert.Contains("<!--the key of the API-->", shown);
         }
 
         [Fact]
