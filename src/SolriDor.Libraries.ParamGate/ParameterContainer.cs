@@ -29,7 +29,7 @@ namespace SolriDor.Libraries.ParamGate
             foreach (PropertyDescriptor property in properties)
             {
                 var parameterMetaData = new ParameterMetaData();
-                System.Collections.Generic.IEnumerable<ParamGateAttributeBase> attributes = property.Attributes.OfType<ParamGateAttributeBase>();
+                IEnumerable<ParamGateAttributeBase> attributes = property.Attributes.OfType<ParamGateAttributeBase>();
 
                 ParamGateAttributeBase specifiedAttribute = null;
 
@@ -58,7 +58,7 @@ namespace SolriDor.Libraries.ParamGate
                             throw new ParamGateException("You may not have both Expected and Optional attributes specified");
                         }
                     }
-                    else if (attribute as OptionalParameterAttribute != null)
+                    else if (attribute is OptionalParameterAttribute)
                     {
                         var optionalParameterAttribute = attribute as OptionalParameterAttribute;
                         if (specifiedAttribute == null)
@@ -83,8 +83,7 @@ namespace SolriDor.Libraries.ParamGate
                 {
                     // A property with no marking attribute behaves as optional and keeps its
                     // property name as the key.
-                    var optionalAttribute = new OptionalParameterAttribute();
-                    parameterMetaData.AssociatedAttributes.Add(optionalAttribute);
+                    parameterMetaData.AssociatedAttributes.Add(new OptionalParameterAttribute());
                     parameterMetaData.ParameterName = property.Name;
                 }
 
