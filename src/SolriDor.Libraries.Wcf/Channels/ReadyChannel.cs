@@ -5,8 +5,8 @@ using SolriDor.Libraries.Wcf.Pools;
 namespace SolriDor.Libraries.Wcf.Channels
 {
     /// <summary>
-    /// Class encapsulating and managing a ready channelWcf Channel kept 
-    /// within a pool and ready to accept for a new connection
+    /// Class encapsulating and managing a ready Wcf channel kept
+    /// within a pool and ready to accept a new connection
     /// </summary>
     /// <typeparam name="TContract"></typeparam>
     public sealed class ReadyChannel<TContract> : ManagedChannelBase<TContract>,  IPoolItem

@@ -180,7 +180,7 @@ namespace SolriDor.Libraries.Wcf.Pools
         {
             // For example, with 10 items, 3 inactive and a 75 threshold, (10-3)/10*100 = 70, which
             // is 75 or less, so a refill happens.
-            if ((float)(_maxItems - inactiveCount) / (float)_maxItems * 100.0f <= PoolRefillThreshold)
+            if ((float)(_maxItems - inactiveCount) / _maxItems * 100.0f <= PoolRefillThreshold)
                 return true;
 
             return false;

@@ -46,7 +46,7 @@ namespace SolriDor.Libraries.Wcf.EasyProxy.ChannelAllocators.Settings
             {
                 // Zero is allowed; items then expire on the first expiry check that follows
                 // creation.
-                if (MaxChannelOpenTime < new TimeSpan(0, 0, 0, 0, 0))
+                if (MaxChannelOpenTime < TimeSpan.Zero)
                 {
                     throw new InvalidOperationException("Cannot have the MaxChannelOpenTime to be negative");
                 }

@@ -3,5 +3,5 @@ using SolriDor.Libraries.Wcf.EasyProxy.ChannelAllocators;
 
 namespace SolriDor.Libraries.Wcf.EasyProxy.ProxyFactories.Configuration
 {
-    public delegate CallBehaviorBase<TContract> CallBehaviorDelegate<TContract>(ChannelAllocatorBase<TContract> channelAllocatorFactory);
+    public delegate CallBehaviorBase<TContract> CallBehaviorDelegate<TContract>(ChannelAllocatorBase<TContract> channelAllocator);
 }

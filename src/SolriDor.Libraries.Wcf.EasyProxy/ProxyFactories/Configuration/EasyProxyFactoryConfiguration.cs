@@ -24,7 +24,7 @@ namespace SolriDor.Libraries.Wcf.EasyProxy.ProxyFactories.Configuration
         {
             // The configuration name "*" makes the ChannelFactory take the contract's client
             // endpoint from the application's configuration.
-            _channelFactoryFactory = () => { return new ChannelFactoryResult<TContract>(new ChannelFactory<TContract>("*")); }; ;
+            _channelFactoryFactory = () => { return new ChannelFactoryResult<TContract>(new ChannelFactory<TContract>("*")); };
             _channelAllocatorFactory = (cf, e) => { return new TransientChannelAllocator<TContract>(cf, e); };
             _callBehaviorFactory = ca => { return new DefaultCallBehavior<TContract>(ca); };
         }

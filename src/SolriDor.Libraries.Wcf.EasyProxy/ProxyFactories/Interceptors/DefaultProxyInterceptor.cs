@@ -24,9 +24,7 @@ namespace SolriDor.Libraries.Wcf.EasyProxy.ProxyFactories.Interceptors
 
         public object DoInvoke(InvocationInfo info)
         {
-            var arguments = ((object[])info.Arguments);
-
-            return _callBehavior.InvokeOperation(info.TargetMethod, arguments);
+            return _callBehavior.InvokeOperation(info.TargetMethod, info.Arguments);
         }
 
         public void AfterInvoke(InvocationInfo info, object returnValue)

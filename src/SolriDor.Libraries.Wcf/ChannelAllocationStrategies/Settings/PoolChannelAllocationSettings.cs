@@ -54,7 +54,7 @@ namespace SolriDor.Libraries.Wcf.ChannelAllocationStrategies.Settings
 
             // Null means channels never expire by age. Zero is accepted, and then any channel
             // older than zero is expired.
-            if (MaxChannelOpenTime.HasValue && MaxChannelOpenTime < new TimeSpan(0))
+            if (MaxChannelOpenTime.HasValue && MaxChannelOpenTime < TimeSpan.Zero)
                 throw new InvalidOperationException("Cannot have the MaxChannelOpenTime to be negative");
 
         }
